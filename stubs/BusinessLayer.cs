@@ -196,7 +196,7 @@ namespace MicroFour.StrataFrame.Business
 
 		protected void AddBrokenRuleByKey(Enum Field, string ErrorMessageKey)
 		{
-			AddBrokenRule(Field.ToString(), ErrorMessageKey);
+			AddBrokenRule(Field, ErrorMessageKey);
 		}
 
 		protected void AddBrokenRuleByKey(string FieldName, string ErrorMessageKey)
