@@ -152,9 +152,7 @@ namespace MetierSF
 
         protected void AddBrokenRule(ClientBOFieldNames Field, string ErrorMessage)
         {
-            // The cast to System.Enum selects the base overload that takes an enum rather than a
-            // field name.
-            base.AddBrokenRule((System.Enum)Field, ErrorMessage);
+            base.AddBrokenRule(Field, ErrorMessage);
         }
 
         protected void AddBrokenRule(string FieldName, string ErrorMessage)
@@ -164,7 +162,7 @@ namespace MetierSF
 
         protected void AddBrokenRuleByKey(ClientBOFieldNames Field, string ErrorMessageKey)
         {
-            base.AddBrokenRuleByKey((System.Enum)Field, ErrorMessageKey);
+            base.AddBrokenRuleByKey(Field, ErrorMessageKey);
         }
 
         protected void AddBrokenRuleByKey(string FieldName, string ErrorMessageKey)
