@@ -85,8 +85,8 @@ namespace MetierSF
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
-			this.CheckRulesOnCurrentRow  += new BusinessLayer.CheckRulesOnCurrentRowEventHandler(this.BusinessObject1_CheckRulesOnCurrentRow);
-			this.SetDefaultValues  += new BusinessLayer.SetDefaultValuesEventHandler(this.BusinessObject1_SetDefaultValues);
+			this.CheckRulesOnCurrentRow  += new BusinessLayer.CheckRulesOnCurrentRowEventHandler(this.ClientBO_CheckRulesOnCurrentRow);
+			this.SetDefaultValues  += new BusinessLayer.SetDefaultValuesEventHandler(this.ClientBO_SetDefaultValues);
 		}
 
 		#endregion
@@ -442,14 +442,14 @@ namespace MetierSF
 		/// <summary>
 		/// This handler is wired in InitializeComponent and adds no broken rules.
 		/// </summary>
-		private void BusinessObject1_CheckRulesOnCurrentRow(CheckRulesEventArgs e)
+		private void ClientBO_CheckRulesOnCurrentRow(CheckRulesEventArgs e)
 		{
 		}
 
 		/// <summary>
 		/// This handler is wired in InitializeComponent and sets no default values.
 		/// </summary>
-		private void BusinessObject1_SetDefaultValues()
+		private void ClientBO_SetDefaultValues()
 		{
 		}
     
